@@ -8,4 +8,11 @@ namespace Jalleren.Net.Capture
         TOP = 0,
         BOTTOM = 1
     }
+
+    public enum SWP : uint
+    {
+        NOACTIVATE = 0x0010,
+        SHOWWINDOW = 0x0040,
+        NOOWNERZORDER = 0x0200
+    }
 }

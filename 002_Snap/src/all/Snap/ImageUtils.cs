@@ -80,7 +80,8 @@ namespace Jalleren.Net.Capture
 
             EncoderParameters parameters = new EncoderParameters(1);
             parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
-            bitmap.Save(Jalleren.Net.Utilities.FileUtils.GetAvailableFilePath(filePath), GetEncoder(format), parameters);
+            filePath = Jalleren.Net.Utilities.FileUtils.GetAvailableFilePath(filePath);
+            bitmap.Save(filePath, GetEncoder(format), parameters);
 
             long byteSize = 0;
             using (var ms = new MemoryStream())

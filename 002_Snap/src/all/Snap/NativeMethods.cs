@@ -21,4 +21,23 @@ namespace Jalleren.Net.Capture
         [DllImport("user32.dll")]
         internal static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, SWP uFlags);
     }
+
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct RECT
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+
+        public int Width
+        {
+            get { return Right - Left; }
+        }
+
+        public int Height
+        {
+            get { return Bottom - Top; }
+        }
+    }
 }
