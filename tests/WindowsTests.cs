@@ -17,7 +17,7 @@ namespace Jalleren.Net.Tests
             {
                 timer.Tick += (sender, e) =>
                 {
-                    if (Application.OpenForms.OfType<Overlay>().Any(overlay => overlay.Visible))
+                    if (Form.ActiveForm is Overlay)
                     {
                         timer.Stop();
                         Process.Start("xdotool", xdotool);
@@ -52,24 +52,30 @@ namespace Jalleren.Net.Tests
         {
             var display = new Display { DeviceName = "made up", Bounds = new Rectangle(200, 100, 400, 300) };
 
-            ScreenSelector.Show(display);
-            Desktop.Pump(() => Selectors().Length == 1 && Selectors()[0].Bounds == display.Bounds);
-            ScreenSelector shown = Selectors().Single();
-            Assert.Equal(display.Bounds, shown.Bounds);
-            string window = WindowInfo(shown.Handle);
-            Assert.Contains("Absolute upper-left X:  200", window);
-            Assert.Contains("Absolute upper-left Y:  100", window);
-            Assert.Contains("Width: 400", window);
-            Assert.Contains("Map State: IsViewable", window);
+            try
+            {
+                ScreenSelector.Show(display);
+                Desktop.Pump(() => Selectors().Length == 1 && Selectors()[0].Bounds == display.Bounds);
+                ScreenSelector shown = Selectors().Single();
+                Assert.Equal(display.Bounds, shown.Bounds);
+                string window = WindowInfo(shown.Handle);
+                Assert.Contains("Absolute upper-left X:  200", window);
+                Assert.Contains("Absolute upper-left Y:  100", window);
+                Assert.Contains("Width: 400", window);
+                Assert.Contains("Map State: IsViewable", window);
 
-            ScreenSelector.Hide();
-            Desktop.Pump(() => Selectors().Length == 0);
-            Assert.Empty(Selectors());
+                ScreenSelector.Hide();
+                Desktop.Pump(() => Selectors().Length == 0);
+                Assert.Empty(Selectors());
 
-            ScreenSelector.Show(display);
-            Desktop.Pump(() => Selectors().Length == 1);
-            Assert.NotSame(shown, Selectors().Single());
-            ScreenSelector.Hide();
+                ScreenSelector.Show(display);
+                Desktop.Pump(() => Selectors().Length == 1);
+                Assert.NotSame(shown, Selectors().Single());
+            }
+            finally
+            {
+                ScreenSelector.Hide();
+            }
         }
     }
 }
