@@ -67,10 +67,16 @@ namespace Jalleren.Net.Capture
 
         public static Bitmap CaptureAllScreens(bool workingArea = false)
         {
-            int width = 0, height = 0;
+            int left = 0, top = 0, width = 0, height = 0;
             foreach (var screen in Screen.AllScreens)
             {
                 Rectangle bounds = workingArea ? screen.WorkingArea : screen.Bounds;
+
+                if (left > bounds.X)
+                    left = bounds.X;
+
+                if (top > bounds.Y)
+                    top = bounds.Y;
 
                 if (width < bounds.X + bounds.Width)
                     width = bounds.X + bounds.Width;
@@ -79,7 +85,7 @@ namespace Jalleren.Net.Capture
                     height = bounds.Y + bounds.Height;
             }
 
-            return CaptureArea(new Rectangle(0, 0, width, height));
+            return CaptureArea(new Rectangle(left, top, width - left, height - top));
         }
 
         public static Bitmap CaptureForegroundWindow()

@@ -29,13 +29,15 @@ namespace Jalleren.Net.Capture
             {
                 using (Graphics graph = Graphics.FromImage(region))
                 {
-                    graph.CopyFromScreen(0, 0, 0, 0, region.Size);
+                    graph.CopyFromScreen(screen.Bounds.X, screen.Bounds.Y, 0, 0, region.Size);
                 }
 
                 using (Overlay screenShotForm = new Overlay(region))
                 {
+                    screenShotForm.StartPosition = FormStartPosition.Manual;
+                    screenShotForm.Location = screen.Bounds.Location;
                     if (screenShotForm.ShowDialog() == DialogResult.OK)
-                        return screenShotForm.Rectangle;
+                        return new Rectangle(screenShotForm.Rectangle.Location + (Size)screen.Bounds.Location, screenShotForm.Rectangle.Size);
                 }
 
                 return new Rectangle();
